@@ -1,0 +1,13 @@
+namespace Editor
+{
+    using GameEngine.Cameras;
+    using GameEngine.Helpers;
+    using Microsoft.Xna.Framework;
+
+    public enum Axis
+    {
+        X,
+        Y,
+        Z
+    }
+}

@@ -1,0 +1,4 @@
+namespace Editor
+{
+    public delegate void GridVisibilityChangedHandler(object sender, GridVisibilityChangedEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace Editor
+{
+    public enum OrientationPlane
+    {
+        XY,
+        XZ,
+        YZ
+    }
+    
+}

@@ -1,0 +1,9 @@
+namespace Editor
+{
+    public enum SelectionMode
+    {
+        Select2D,
+        Select3D,
+        SelectPoints
+    }
+}

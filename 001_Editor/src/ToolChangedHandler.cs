@@ -1,0 +1,4 @@
+namespace Editor
+{
+    public delegate void ToolChangedHandler(object sender, ToolChangeEventArgs e);
+}
