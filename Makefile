@@ -1,0 +1,20 @@
+# make test: builds everything (the C stand-in included) and runs all the tests.
+# make run: starts the editor (under Xvfb when there is no display).
+EDITOR = 001_Editor/bin/Debug/net48
+TESTS = tests/bin/Debug/net48
+NUGET ?= $(HOME)/.nuget/packages
+XUNIT = $(NUGET)/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+export MONO_IOMAP = all
+
+build:
+	dotnet build tests/Tests.csproj
+	gcc -shared -fPIC -o $(EDITOR)/libwin32stub.so stubs/native/win32stub.c
+	cp $(EDITOR)/libwin32stub.so $(TESTS)/
+
+test: build
+	xvfb-run -a mono $(XUNIT) $(TESTS)/Tests.dll -noshadow -parallel none
+
+run: build
+	cd $(EDITOR) && if [ -n "$$DISPLAY" ]; then mono Editor.exe; else xvfb-run -a mono Editor.exe; fi
+
+.PHONY: build test run
