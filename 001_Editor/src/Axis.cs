@@ -8,6 +8,7 @@ namespace Editor
     {
         X,
         Y,
-        Z
+        Z,
+        None
     }
 }

@@ -11,6 +11,7 @@ using Microsoft.Xna.Framework.Content;
 using GameEngine;
 using GameEngine.Xml;
 using GameEngine.Helpers;
+using ScreenSystem = GameEngine.ScreenSystem;
 using WinFormsGraphicsDevice;
 using System.Windows.Forms;
 using Editor.Tools;

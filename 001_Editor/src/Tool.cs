@@ -8,12 +8,11 @@ using Microsoft.Xna.Framework.Graphics;
 using GameEngine;
 using GameEngine.Cameras;
 using GameEngine.ScreenSystem;
+using ScreenSystem = GameEngine.ScreenSystem;
 using GameEngine.Xml;
 
 using Editor.Data;
-using Editor.DataStructures;
 using Editor.Tools;
-using Editor.Framework;
 
 namespace Editor
 {

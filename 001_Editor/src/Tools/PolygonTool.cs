@@ -6,15 +6,14 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 
-using GameEngine.Shapes;
 using GameEngine;
 using GameEngine.ScreenSystem;
+using ScreenSystem = GameEngine.ScreenSystem;
 using GameEngine.Cameras;
 using GameEngine.Helpers;
 using GameEngine.Xml;
 
 using Editor.Data;
-using Editor.Framework;
 
 
 namespace Editor.Tools

@@ -7,14 +7,10 @@ using Microsoft.Xna.Framework.Input;
 using GameEngine;
 using GameEngine.Helpers;
 using GameEngine.Cameras;
-using Microsoft.Xna.Framework.Graphics.PackedVector;
-using GameEngine.Model;
 using GameEngine.ScreenSystem;
-using GameEngine.Shapes;
 using GameEngine.Xml;
 
 using Editor.Data;
-using Editor.DataStructures;
 
 namespace Editor.Tools
 {

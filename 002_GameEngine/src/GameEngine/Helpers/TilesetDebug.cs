@@ -13,13 +13,13 @@ namespace GameEngine.Helpers
     {
         Effect primitivesEffect;
 
-        Quad marker;
+        QuadNormal marker;
 
         public TilesetDebug(Effect primitivesEffect, GraphicsDevice device)
         {
             this.primitivesEffect = primitivesEffect;
 
-            marker = Quad.GenerateXZ(device, 1.0f, 0f, Vector2.Zero, Vector2.Zero, new Vector4(1, 0, 0, 1));
+            marker = QuadNormal.GenerateXZ(device, 1.0f, 0f, Vector2.Zero, Vector2.Zero, new Vector4(1, 0, 0, 1));
         }
 
         public void DrawMarkers(float tileSize, float exitSize, TileType tt, DrawInfo di)

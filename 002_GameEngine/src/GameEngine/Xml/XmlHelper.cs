@@ -250,7 +250,7 @@ namespace GameEngine.Xml
 
             foreach (XmlElement node in element.ChildNodes)
             {
-                if (element.Name == "Vector4")
+                if (node.HasAttribute("Vector4"))
                 {
                     rows[count] = ParseVector4(node);                    
                     // Only the first four matching children are read; any later ones are ignored.
