@@ -1,0 +1,117 @@
+// The editor as its start runs it (Form1 shown, frames from EditorControl.UpdateLoop), with keys
+// handed to the keyboard's message filter as Windows Forms delivers them and the mouse moved and
+// clicked on the X display with xdotool.
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
+using Editor;
+using GameEngine;
+using Microsoft.Xna.Framework;
+using PhysicsEditor;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
+
+namespace Tests
+{
+    public sealed class EditorSession : IDisposable
+    {
+        static readonly Microsoft.Xna.Framework.Input.KeyboardMessageFilter keyboard = new Microsoft.Xna.Framework.Input.KeyboardMessageFilter();
+
+        public readonly Form1 Form;
+        public readonly EditorControl Editor;
+
+        public EditorSession()
+        {
+            Form = new Form1();
+            Form.Show();
+            Form.Activate();
+            Editor = Form.Controls.OfType<EditorControl>().Single();
+            Editor.Focus();
+            Frame();
+        }
+
+        public ForestHandler Forest
+        {
+            get { return Editor.forest; }
+        }
+
+        /// <summary>
+        /// Lets Windows Forms handle what is waiting, then runs one frame of the editor.
+        /// </summary>
+        public void Frame(int count = 1)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Application.DoEvents();
+                EditorControl.UpdateLoop(null, EventArgs.Empty);
+            }
+        }
+
+        public void Key(Keys key, bool down)
+        {
+            Message message = Message.Create(Editor.Handle, down ? 0x100 : 0x101, (IntPtr)(int)key, IntPtr.Zero);
+            keyboard.PreFilterMessage(ref message);
+            Frame();
+        }
+
+        /// <summary>
+        /// Presses and releases a key, one frame each.
+        /// </summary>
+        public void Tap(Keys key)
+        {
+            Key(key, true);
+            Key(key, false);
+        }
+
+        /// <summary>
+        /// Moves the mouse to a point of the viewport, in its client coordinates.
+        /// </summary>
+        public void MouseTo(Vector2 point)
+        {
+            System.Drawing.Point screen = Editor.PointToScreen(new System.Drawing.Point((int)point.X, (int)point.Y));
+            Xdotool("mousemove --sync " + screen.X + " " + screen.Y);
+            Frame();
+        }
+
+        /// <summary>
+        /// Presses (down) or lets go of a mouse button: 1 left, 2 middle, 3 right.
+        /// </summary>
+        public void Button(int button, bool down)
+        {
+            Xdotool((down ? "mousedown " : "mouseup ") + button);
+            Frame();
+        }
+
+        public void Click(Vector2 point)
+        {
+            MouseTo(point);
+            Button(1, true);
+            Button(1, false);
+        }
+
+        /// <summary>
+        /// Where a point of the world is drawn in the viewport.
+        /// </summary>
+        public Vector2 ScreenOf(Vector3 world)
+        {
+            Vector3 p = Editor.camera.Viewport.Project(world, Editor.camera.Projection, Editor.camera.View, Matrix.Identity);
+            return new Vector2(p.X, p.Y);
+        }
+
+        static void Xdotool(string arguments)
+        {
+            using (Process process = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }))
+            {
+                process.WaitForExit();
+            }
+        }
+
+        public void Dispose()
+        {
+            Application.Idle -= new EventHandler(EditorControl.UpdateLoop);
+            Form.Close();
+            Form.Dispose();
+            Application.DoEvents();
+        }
+    }
+}
