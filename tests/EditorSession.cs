@@ -69,7 +69,9 @@ namespace Tests
         public void MouseTo(Vector2 point)
         {
             System.Drawing.Point screen = Editor.PointToScreen(new System.Drawing.Point((int)point.X, (int)point.Y));
-            Xdotool("mousemove --sync " + screen.X + " " + screen.Y);
+            // xdotool's --sync waits for a motion that never comes when the pointer is already there.
+            if (Control.MousePosition != screen)
+                Xdotool("mousemove --sync " + screen.X + " " + screen.Y);
             Frame();
         }
 
@@ -90,10 +92,21 @@ namespace Tests
         }
 
         /// <summary>
+        /// An entry of the main window's menu, e.g. Menu("Tools", "MoveTool").
+        /// </summary>
+        public ToolStripMenuItem Menu(string menu, string item)
+        {
+            ToolStripMenuItem top = Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == menu);
+            return top.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == item);
+        }
+
+        /// <summary>
         /// Where a point of the world is drawn in the viewport.
         /// </summary>
         public Vector2 ScreenOf(Vector3 world)
         {
+            // The matrices as the next frame will have them (a tool may have moved the camera).
+            Editor.camera.UpdateCamera(null);
             Vector3 p = Editor.camera.Viewport.Project(world, Editor.camera.Projection, Editor.camera.View, Matrix.Identity);
             return new Vector2(p.X, p.Y);
         }

@@ -128,7 +128,9 @@ namespace Editor
         {
             string previous = ToolHandler.ActiveTool.Name;
             ToolHandler.SelectTool(newTool);
-            OnToolChanged(new ToolChangeEventArgs(previous, newTool));
+            toolName = ToolHandler.ActiveTool.Name;
+            if (toolName != previous)
+                OnToolChanged(new ToolChangeEventArgs(previous, newTool));
         }
 
         protected virtual void OnGridVisibilityChanged(GridVisibilityChangedEventArgs e)

@@ -135,7 +135,7 @@ namespace GameEngine
         {
             // Walks children from last to first so removing one does not shift the indices still
             // to visit. Deeper levels are cleaned first; then a child is removed when its path
-            // starts with the target's path text, which takes its whole subtree with it.
+            // is the target's path or lies below it, which takes its whole subtree with it.
             for (int i = treeRootNode.ChildNodes.Count - 1; i >= 0; i--)
             {
                 if (treeRootNode.ChildNodes[i].ChildNodes.Count > 0)
@@ -143,7 +143,7 @@ namespace GameEngine
                     RemoveNodeFromTree(node, treeRootNode.ChildNodes[i]);
                 }
 
-                if (treeRootNode.ChildNodes[i].Path.StartsWith(node.Path))
+                if ((treeRootNode.ChildNodes[i].Path + ".").StartsWith(node.Path + "."))
                 {
                     treeRootNode.ChildNodes.Remove(treeRootNode.ChildNodes[i]);
                 }

@@ -1,6 +1,7 @@
 /*
  * How an OrthoOrbitCamera projects: Tactical (the editor's starting view from above at an angle)
- * and Perspective both use a perspective projection; Ortho2D looks straight down with an
+ * is the perspective view, so Perspective is another name for it (the editor's callers use both:
+ * the view toggle tests for Perspective, Home for Tactical); Ortho2D looks straight down with an
  * orthographic projection.
  */
 namespace GameEngine.Cameras
@@ -8,7 +9,7 @@ namespace GameEngine.Cameras
     public enum CameraMode
     {
         Tactical,
-        Perspective,
+        Perspective = Tactical,
         Ortho2D,
     }
 }

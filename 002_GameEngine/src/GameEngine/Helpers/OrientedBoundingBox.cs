@@ -119,7 +119,7 @@ namespace GameEngine.Helpers {
 			if (AbsAxisA.M33 + Epsilon >= 1.0) { parallel = true; }
 
 
-			Vector3 D = Vector3.Transform((other.Center - this.Center), this.Rotation);
+			Vector3 D = Vector3.Transform((other.Center - this.Center), Matrix.Transpose(this.Rotation));
 
 
 			t = Math.Abs(D.X);

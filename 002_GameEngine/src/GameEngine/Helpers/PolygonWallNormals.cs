@@ -99,7 +99,8 @@ namespace GameEngine.Helpers
 
             // Declarations
             geom.decl = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
-            geom.vertexCount = geom.primitiveCount = points.Count * 2;
+            geom.vertexCount = vertices.Length;
+            geom.primitiveCount = points.Count * 2;
             geom.primitiveType = PrimitiveType.TriangleList;
 
             return geom;
