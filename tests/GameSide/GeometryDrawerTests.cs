@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.Linq;
 using GameEngine;
 using GameEngine.Cameras;
@@ -39,8 +38,8 @@ namespace Tests.GameSide
         [Fact]
         public void QueuedModelsAreDrawnInOneRunPerModelAndTheQueuesEmptied()
         {
-            ContentManager content = new ContentManager(new ServiceContainer());
-            GraphicsDevice device = new GraphicsDevice(GraphicsAdapter.DefaultAdapter, DeviceType.Hardware, IntPtr.Zero, new PresentationParameters { BackBufferWidth = 64, BackBufferHeight = 64 });
+            ContentManager content = Tests.Engine.DrawingTests.Content();
+            GraphicsDevice device = Tests.Engine.DrawingTests.Device();
             DrawInfo di = new DrawInfo();
             di.GraphicsDevice = device;
             di.Camera = new Camera(MathHelper.PiOver4, Vector3.One, Vector3.Zero, Vector3.Up, device.Viewport, 1f, 100f);

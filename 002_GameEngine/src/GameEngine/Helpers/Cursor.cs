@@ -56,28 +56,28 @@ namespace GameEngine.Helpers
 
         public static Vector2? GetXZPlanePosition(Ray ray, bool snap)
         {
-            float? d = ray.Intersects(xzPlane);
-            if (d == null)
+            Vector3? point = PlanePoint(ray, xzPlane);
+            if (point == null)
                 return null;
-
-            Vector3 point = ray.Position + ray.Direction * d.Value;
-            Vector2 position = new Vector2(point.X, point.Z);
-            if (snap)
-                position = xzGrid.Snap(position);
-            return position;
+            Vector2 position = new Vector2(point.Value.X, point.Value.Z);
+            return snap ? xzGrid.Snap(position) : position;
         }
 
         public static Vector2? GetXYPlanePosition(Ray ray, bool snap)
         {
-            float? d = ray.Intersects(xyPlane);
+            Vector3? point = PlanePoint(ray, xyPlane);
+            if (point == null)
+                return null;
+            Vector2 position = new Vector2(point.Value.X, point.Value.Y);
+            return snap ? xyGrid.Snap(position) : position;
+        }
+
+        private static Vector3? PlanePoint(Ray ray, Plane plane)
+        {
+            float? d = ray.Intersects(plane);
             if (d == null)
                 return null;
-
-            Vector3 point = ray.Position + ray.Direction * d.Value;
-            Vector2 position = new Vector2(point.X, point.Y);
-            if (snap)
-                position = xyGrid.Snap(position);
-            return position;
+            return ray.Position + ray.Direction * d.Value;
         }
 
         /// <summary>
