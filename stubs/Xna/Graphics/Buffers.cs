@@ -92,17 +92,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class VertexDeclaration : GraphicsResource
     {
-        private VertexElement[] elements;
-
         public VertexDeclaration(GraphicsDevice graphicsDevice, VertexElement[] elements)
             : base(graphicsDevice)
         {
-            this.elements = elements;
-        }
-
-        public VertexElement[] GetVertexElements()
-        {
-            return elements;
         }
     }
 

@@ -75,7 +75,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(Texture value) { this.value = value; }
 
         public Matrix GetValueMatrix() { return (Matrix)value; }
-        public Vector4 GetValueVector4() { return (Vector4)value; }
     }
 
     public sealed class EffectTechnique

@@ -97,14 +97,10 @@ namespace Microsoft.Xna.Framework.Graphics
     public sealed class VertexStream
     {
         public VertexBuffer VertexBuffer { get; private set; }
-        public int OffsetInBytes { get; private set; }
-        public int VertexStride { get; private set; }
 
         public void SetSource(VertexBuffer vertexBuffer, int offsetInBytes, int vertexStride)
         {
             VertexBuffer = vertexBuffer;
-            OffsetInBytes = offsetInBytes;
-            VertexStride = vertexStride;
         }
     }
 

@@ -58,11 +58,6 @@ namespace Microsoft.Xna.Framework.Input
         {
             return !IsKeyDown(key);
         }
-
-        public Keys[] GetPressedKeys()
-        {
-            return pressedKeys == null ? new Keys[0] : (Keys[])pressedKeys.Clone();
-        }
     }
 
     /// <summary>

@@ -45,9 +45,7 @@ namespace Microsoft.Xna.Framework
         public static Matrix CreateScale(float scale) { return From(N.Matrix4x4.CreateScale(scale)); }
         public static Matrix CreateScale(Vector3 scales) { return From(N.Matrix4x4.CreateScale(scales.ToNumerics())); }
         public static Matrix CreateTranslation(Vector3 position) { return From(N.Matrix4x4.CreateTranslation(position.ToNumerics())); }
-        public static Matrix CreateRotationX(float radians) { return From(N.Matrix4x4.CreateRotationX(radians)); }
         public static Matrix CreateRotationY(float radians) { return From(N.Matrix4x4.CreateRotationY(radians)); }
-        public static Matrix CreateRotationZ(float radians) { return From(N.Matrix4x4.CreateRotationZ(radians)); }
         public static Matrix CreateFromQuaternion(Quaternion quaternion) { return From(N.Matrix4x4.CreateFromQuaternion(quaternion.ToNumerics())); }
 
         public static Matrix CreateLookAt(Vector3 cameraPosition, Vector3 cameraTarget, Vector3 cameraUpVector)
@@ -85,17 +83,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public static Matrix Transpose(Matrix matrix) { return From(N.Matrix4x4.Transpose(matrix.ToNumerics())); }
-
-        public bool Decompose(out Vector3 scale, out Quaternion rotation, out Vector3 translation)
-        {
-            N.Vector3 s, t;
-            N.Quaternion r;
-            bool result = N.Matrix4x4.Decompose(ToNumerics(), out s, out r, out t);
-            scale = Vector3.From(s);
-            rotation = Quaternion.From(r);
-            translation = Vector3.From(t);
-            return result;
-        }
 
         public static Matrix operator *(Matrix matrix1, Matrix matrix2) { return From(matrix1.ToNumerics() * matrix2.ToNumerics()); }
         public static bool operator ==(Matrix a, Matrix b) { return a.ToNumerics() == b.ToNumerics(); }
@@ -140,12 +127,10 @@ namespace Microsoft.Xna.Framework
 
         public static Quaternion CreateFromAxisAngle(Vector3 axis, float angle) { return From(N.Quaternion.CreateFromAxisAngle(axis.ToNumerics(), angle)); }
         public static Quaternion CreateFromRotationMatrix(Matrix matrix) { return From(N.Quaternion.CreateFromRotationMatrix(matrix.ToNumerics())); }
-        public static Quaternion CreateFromYawPitchRoll(float yaw, float pitch, float roll) { return From(N.Quaternion.CreateFromYawPitchRoll(yaw, pitch, roll)); }
 
         // The rotation value1 followed by the rotation value2 (value2 * value1).
         public static Quaternion Concatenate(Quaternion value1, Quaternion value2) { return From(N.Quaternion.Concatenate(value1.ToNumerics(), value2.ToNumerics())); }
         public static Quaternion Normalize(Quaternion quaternion) { return From(N.Quaternion.Normalize(quaternion.ToNumerics())); }
-        public static Quaternion Inverse(Quaternion quaternion) { return From(N.Quaternion.Inverse(quaternion.ToNumerics())); }
 
         public static Quaternion operator *(Quaternion quaternion1, Quaternion quaternion2) { return From(quaternion1.ToNumerics() * quaternion2.ToNumerics()); }
         public static bool operator ==(Quaternion a, Quaternion b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z && a.W == b.W; }

@@ -26,7 +26,6 @@ namespace Microsoft.Xna.Framework
         public static float Dot(Vector2 value1, Vector2 value2) { return value1.X * value2.X + value1.Y * value2.Y; }
         public static Vector2 Normalize(Vector2 value) { return value / value.Length(); }
         public static float Distance(Vector2 value1, Vector2 value2) { return (value1 - value2).Length(); }
-        public static float DistanceSquared(Vector2 value1, Vector2 value2) { return (value1 - value2).LengthSquared(); }
         public static Vector2 Add(Vector2 value1, Vector2 value2) { return value1 + value2; }
         public static Vector2 Subtract(Vector2 value1, Vector2 value2) { return value1 - value2; }
         public static Vector2 Lerp(Vector2 value1, Vector2 value2, float amount) { return value1 + (value2 - value1) * amount; }
@@ -90,7 +89,6 @@ namespace Microsoft.Xna.Framework
         }
         public static Vector3 Normalize(Vector3 value) { return value / value.Length(); }
         public static float Distance(Vector3 value1, Vector3 value2) { return (value1 - value2).Length(); }
-        public static float DistanceSquared(Vector3 value1, Vector3 value2) { return (value1 - value2).LengthSquared(); }
         public static Vector3 Lerp(Vector3 value1, Vector3 value2, float amount) { return value1 + (value2 - value1) * amount; }
         public static Vector3 Min(Vector3 value1, Vector3 value2)
         {
@@ -165,8 +163,6 @@ namespace Microsoft.Xna.Framework
         public const float PiOver2 = (float)(Math.PI / 2.0);
         public const float PiOver4 = (float)(Math.PI / 4.0);
 
-        public static float ToRadians(float degrees) { return degrees * (Pi / 180f); }
-        public static float ToDegrees(float radians) { return radians * (180f / Pi); }
         public static float Clamp(float value, float min, float max) { return value > max ? max : (value < min ? min : value); }
         public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
     }
