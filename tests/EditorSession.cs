@@ -1,6 +1,6 @@
 // The editor as its start runs it (Form1 shown, frames from EditorControl.UpdateLoop), with keys
-// handed to the keyboard's message filter as Windows Forms delivers them and the mouse moved and
-// clicked on the X display with xdotool.
+// handed to the keyboard's message filter as Windows Forms delivers them (and on to the view, as typed)
+// and the mouse moved and clicked on the X display with xdotool.
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -55,6 +55,22 @@ namespace Tests
         }
 
         /// <summary>
+        /// Presses and releases a key as the message loop hands it on: to the message filters, then
+        /// to the focused view's own key handling (which moves the focus on for a dialog key), one
+        /// frame each.
+        /// </summary>
+        public void Type(Keys key)
+        {
+            foreach (int msg in new[] { 0x100, 0x101 })
+            {
+                Message message = Message.Create(Editor.Handle, msg, (IntPtr)(int)key, IntPtr.Zero);
+                keyboard.PreFilterMessage(ref message);
+                Editor.PreProcessControlMessage(ref message);
+                Frame();
+            }
+        }
+
+        /// <summary>
         /// Presses and releases a key, one frame each.
         /// </summary>
         public void Tap(Keys key)
@@ -68,7 +84,11 @@ namespace Tests
         /// </summary>
         public void MouseTo(Vector2 point)
         {
-            System.Drawing.Point screen = Editor.PointToScreen(new System.Drawing.Point((int)point.X, (int)point.Y));
+            MouseTo(Editor.PointToScreen(new System.Drawing.Point((int)point.X, (int)point.Y)));
+        }
+
+        void MouseTo(System.Drawing.Point screen)
+        {
             // xdotool's --sync waits for a motion that never comes when the pointer is already there.
             if (Control.MousePosition != screen)
                 Xdotool("mousemove --sync " + screen.X + " " + screen.Y);
@@ -98,6 +118,21 @@ namespace Tests
         {
             ToolStripMenuItem top = Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == menu);
             return top.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == item);
+        }
+
+        /// <summary>
+        /// Clicks an entry of the main window's menu on the X display: its menu, then the entry.
+        /// </summary>
+        public void ClickMenu(string menu, string item)
+        {
+            ToolStripMenuItem entry = Menu(menu, item);
+            foreach (ToolStripItem part in new ToolStripItem[] { entry.OwnerItem, entry })
+            {
+                System.Drawing.Rectangle bounds = part.Bounds;
+                MouseTo(part.Owner.PointToScreen(new System.Drawing.Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2)));
+                Button(1, true);
+                Button(1, false);
+            }
         }
 
         /// <summary>

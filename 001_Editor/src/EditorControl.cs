@@ -348,6 +348,13 @@ namespace Editor
             base.OnKeyUp(e);
         }
 
+        // The arrows move the camera, so they are no dialog keys that move the focus on.
+        protected override bool IsInputKey(Keys keyData)
+        {
+            Keys key = keyData & Keys.KeyCode;
+            return key == Keys.Left || key == Keys.Right || key == Keys.Up || key == Keys.Down || base.IsInputKey(keyData);
+        }
+
         static float scroll = 0f;
 
         private void EditorControl_MouseWheel(object sender, MouseEventArgs e)

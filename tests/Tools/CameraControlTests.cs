@@ -13,9 +13,9 @@ namespace Tests.Tools
             using (EditorSession session = ToolsLevel.Open())
             {
                 OrthoOrbitCamera camera = session.Editor.camera;
-                session.Tap(Keys.Left);
+                session.Type(Keys.Left);
                 Assert.Equal(new Vector3(1, 1250, 1250), camera.Position);
-                session.Tap(Keys.Up);
+                session.Type(Keys.Up);
                 Assert.Equal(new Vector3(1, 1251, 1250), camera.Position);
 
                 float distance = Vector3.Distance(camera.Position, camera.Target);
@@ -28,14 +28,14 @@ namespace Tests.Tools
                 session.Tap(Keys.Back);
                 Assert.Equal(CameraMode.Ortho2D, camera.Mode);
                 Assert.Equal(new Vector3(0, 250, 0), camera.Position);
-                session.Tap(Keys.Left);
+                session.Type(Keys.Left);
                 session.Tap(Keys.Home);
                 Assert.Equal(new Vector3(0, 250, 0), camera.Position);
                 Assert.Equal(Vector3.Zero, camera.Target);
 
                 session.Tap(Keys.Back);
                 Assert.NotEqual(CameraMode.Ortho2D, camera.Mode);
-                session.Tap(Keys.Right);
+                session.Type(Keys.Right);
                 session.Tap(Keys.Home);
                 Assert.Equal(new Vector3(0, 1250, 1250), camera.Position);
                 Assert.Equal(Vector3.Zero, camera.Target);

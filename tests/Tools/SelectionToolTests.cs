@@ -36,6 +36,21 @@ namespace Tests.Tools
         }
 
         [Fact]
+        public void AToolChosenFromTheMenuKeepsTheSelection()
+        {
+            using (EditorSession session = ToolsLevel.Open())
+            {
+                session.Select("Right");
+                // On its way up to the menu the pointer crosses the ground.
+                session.MouseTo(new Vector2(300, 5));
+                session.ClickMenu("Tools", "MoveTool");
+
+                Assert.Equal("MoveTool", session.Active());
+                Assert.Equal(new[] { session.Node("Right") }, session.Editor.ToolHandler.Selection.Get3DSelection());
+            }
+        }
+
+        [Fact]
         public void ABoxSelectsWhatIsInsideAndCtrlAddsOrTakesAway()
         {
             using (EditorSession session = ToolsLevel.Open())
