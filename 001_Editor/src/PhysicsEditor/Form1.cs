@@ -83,9 +83,10 @@ namespace PhysicsEditor
             Controls.Add(propertyGrid);
             Controls.Add(menu);
             MainMenuStrip = menu;
-            // The view reads the mouse buttons while it has the focus, so the menu takes the focus
-            // while it is in use; the view takes it back when the pointer enters it.
+            // The view reads the mouse buttons while it has the focus, so the menu holds the focus
+            // while it is in use.
             menu.MenuActivate += (sender, e) => menu.Focus();
+            menu.MenuDeactivate += (sender, e) => editor.Focus();
 
             Application.Idle += new EventHandler(EditorControl.UpdateLoop);
         }
