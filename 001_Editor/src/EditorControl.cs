@@ -481,7 +481,7 @@ if (drawInfo.PointLights.Count == 0)
                 {
                     var tileset = rt.Tag as TilesetNode;
                     if (tileset == null)
-                        break;
+                        continue;
 
                     tilesetDebugDrawer.DrawMarkers(tileset.TileSize, tileset.ExitSize, rt.TileType, drawInfo);
 
@@ -576,6 +576,11 @@ if (drawInfo.PointLights.Count == 0)
         protected override void Dispose(bool disposing)
         {
             controls.Remove(this);
+            if (disposing && graphicsDeviceService != null)
+            {
+                graphicsDeviceService.DeviceReset -= new EventHandler(graphicsDeviceService_DeviceReset);
+                Util.NullDispose(ref renderer);
+            }
             
             base.Dispose(disposing);
         }

@@ -35,7 +35,7 @@ namespace Editor
             string des = Path.GetFullPath(directory);
             string source = Path.GetFullPath(file);
 
-            if (source.StartsWith(des, StringComparison.CurrentCultureIgnoreCase))
+            if ((source + Path.DirectorySeparatorChar).StartsWith(des.TrimEnd('/', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.CurrentCultureIgnoreCase))
             {
                 source = source.Substring(des.Length);
 

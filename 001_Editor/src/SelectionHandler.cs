@@ -185,6 +185,7 @@ namespace Editor
         public void AddToSelection(PolygonNode polyObj, int index)
         {
             selectedPoints.Add(new SelectionPoint(polyObj, index));
+            Dirtied = true;
         }
 
         public bool Contains(ObjectNode gameObj)
@@ -224,6 +225,7 @@ namespace Editor
                 if (point.Equals(selectedPoints[i]))
                 {
                     selectedPoints.RemoveAt(i);
+                    Dirtied = true;
                     return;
                 }
             }
@@ -273,8 +275,8 @@ namespace Editor
                         }
                         else
                         {
-                            selectionOBB.Center = selectionCenter;
-                            selectionOBB.Extent = selectionExtent;
+                            selectionOBB.Center = SelectionCenter;
+                            selectionOBB.Extent = SelectionExtent;
                             selectionOBB.Rotation = Matrix.CreateFromQuaternion(selectionRotation);
 
                             return selectionOBB.Intersects(ray);

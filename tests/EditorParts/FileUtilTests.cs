@@ -27,6 +27,8 @@ namespace Tests.EditorParts
             Assert.Equal(inside, FileUtil.GetRelative(folder.ToUpperInvariant(), Path.Combine(folder, inside)));
             string outside = Path.Combine(Path.GetTempPath(), Path.Combine("Other", "b.png"));
             Assert.Equal(outside, FileUtil.GetRelative(folder, outside));
+            string sibling = Path.Combine(Path.GetTempPath(), Path.Combine("ContentOld", "b.png"));
+            Assert.Equal(sibling, FileUtil.GetRelative(folder, sibling));
         }
     }
 }

@@ -22,6 +22,7 @@ namespace Tests.Engine
             List<string> added = new List<string>(), removed = new List<string>();
             forest.NodeAdded += (sender, path, node) => added.Add(path);
             forest.NodeRemoved += (sender, path, node) => removed.Add(path);
+            forest.NodeRemoved += (sender, path, node) => Assert.Equal(path.Substring(path.LastIndexOf('.') + 1), node.Name);
 
             forest.AddRoot(Tree("A", Tree("B", Tree("C")), Tree("Bx"), Tree("E")));
             forest.AddRoots(new SceneNode[] { Tree("D"), Tree("AB", Tree("F")) });

@@ -6,6 +6,7 @@ using System.Xml;
 using GameEngine.LevelGeneration;
 using GameEngine.Xml;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
@@ -72,6 +73,15 @@ namespace Tests.Engine
             Assert.Equal(new Vector2(1, 0), wall.WallTextureOffset);
             Assert.Equal(new Vector2(8, 8), wall.WallTextureSize);
             Assert.Equal(new Vector4(0.2f, 0.4f, 0.6f, 1), wall.WallColor);
+        }
+
+        [Fact]
+        public void AnAssetInASubfolderIncludesFromItsOwnFolder()
+        {
+            ContentManager content = DrawingTests.Content();
+            content.RootDirectory = Folder;
+            ObjectNode door = (ObjectNode)XmlTest.LoadTest("Levels/room", content).Single();
+            Assert.Equal(new Vector3(2, 2, 2), door.Scale);
         }
 
         [Fact]

@@ -43,6 +43,13 @@ namespace Tests.GameSide
                 lastX = camera.Position.X;
             }
             Assert.Equal(8, frames);
+
+            // A bad track asked for while one runs leaves that one running.
+            Assert.True(camera.RunTrack("pan", 1f));
+            Assert.False(camera.RunTrack("unequal", 1f));
+            for (frames = 0; camera.InMovement && frames < 100; frames++)
+                camera.UpdateCamera(frame);
+            Assert.Equal(8, frames);
             Assert.True(lastX > 10f, "the second segment was run");
             Assert.Equal(Matrix.CreateLookAt(camera.Position, camera.Target, Vector3.Up), camera.View);
             camera.UpdateCamera(frame);

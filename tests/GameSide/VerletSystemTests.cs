@@ -38,6 +38,14 @@ namespace Tests.GameSide
             verlet.Update(0.1f);
             Assert.Equal(2f, Vector3.Distance(verlet.Verlets["a"].Position, verlet.Verlets["b"].Position), 1);
             Assert.Equal(3f, Vector3.Distance(verlet.Verlets["b"].Position, verlet.Verlets["c"].Position), 1);
+
+            // Two particles on the same spot have no direction to part along.
+            VerletSystem together = new VerletSystem(0f, -50f, 50f);
+            together.AddParticle("a", 1f, 10f, 1f);
+            together.AddParticle("b", 1f, 10f, 1f);
+            together.AddConstraint("a", "b", 2f, true);
+            together.Update(0.1f);
+            Assert.Equal(new Vector3(1f, 10f, 1f), together.Verlets["b"].Position);
         }
 
         [Fact]

@@ -29,6 +29,9 @@ namespace Editor.Editor
         void LoadTicker_Shown(object sender, EventArgs e)
         {
             open = true;
+            // A load that ended while the dialog was on its way has nobody left to close it.
+            if (!stillLoading)
+                Close();
         }
 
         public void StartLoading(string asset)

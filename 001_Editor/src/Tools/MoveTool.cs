@@ -93,7 +93,7 @@ namespace Editor.Tools
         {
             if (InputState.KeyReleased(Keys.Enter))
             {
-                moveGrid.Visible = !moveGrid.Visible;
+                ToggleHelperGrid();
                 UpdateMoveGridRotation();
             }
 

@@ -43,11 +43,11 @@ namespace GameEngine
             {
                 if (!ContainsNode(key, out node2))
                 {
+                    // The handler receives the node that the map held under the path.
+                    node2 = map[key];
                     map.Remove(key);
                     if (NodeRemoved != null)
                     {
-                        // The path did not resolve, so ContainsNode left node2 null and the
-                        // handler receives null as the node.
                         NodeRemoved(this, key, node2);
                     }
                 }
@@ -112,6 +112,7 @@ namespace GameEngine
             IEnumerable<SceneNode> list = roots;
             for (int inc = 0; inc < names.Length; inc++)
             {
+                IEnumerable<SceneNode> level = list;
                 foreach (SceneNode n in list)
                 {
                     if (n.Name == names[inc])
@@ -125,6 +126,8 @@ namespace GameEngine
                         break;
                     }
                 }
+                if (list == level)
+                    return false;
             }
 
             return false;

@@ -95,13 +95,13 @@ namespace GameEngine.Cameras
             if (!tracks.TryGetValue(id, out object[] oa))
                 return false;
 
+            // Both arrays must match and hold at least four points, since each step reads index +
+            // 2 from both. A refused track leaves the running one as it is.
+            if (((Vector3[])oa[0]).Length != ((Vector3[])oa[1]).Length || ((Vector3[])oa[0]).Length < 4)
+                return false;
+
             positions = (Vector3[])oa[0];
             targets = (Vector3[])oa[1];
-
-            // Both arrays must match and hold at least four points, since each step reads index +
-            // 2 from both.
-            if (positions.Length != targets.Length || positions.Length < 4)
-                return false;
 
             inMovement = true;
             this.speed = speed;

@@ -163,7 +163,10 @@ namespace GameEngine.Physics
                 Vector3 dir = Verlets[Constraints[i].B].Position - Verlets[Constraints[i].A].Position;
                 // diff is the stretch as a fraction of the current length, and each end moves half
                 // of it toward the other. For example, A at 0, B at (4,0,0) and rest 2 give diff
-                // 0.5: A moves +1 and B moves -1, leaving them 2 apart.
+                // 0.5: A moves +1 and B moves -1, leaving them 2 apart. Two particles at the same
+                // place give no direction to push along, so their constraint waits until they part.
+                if (dir.Length() == 0f)
+                    continue;
                 float diff = (dir.Length() - Constraints[i].RestLength) / dir.Length();
                 Verlets[Constraints[i].A].Position += dir * 0.5f * diff;
                 Verlets[Constraints[i].B].Position -= dir * 0.5f * diff;

@@ -143,7 +143,7 @@ namespace GameEngine.Xml {
             if (SpecialType != SpecialTileNodeType.None) {
                 element.SetAttribute("SpecialType", SpecialType.ToString());
             }
-            if (CameraOffset != Vector3.One) {
+            if (CameraOffset != DefaultCameraOffset) {
                 XmlHelper.SetAttribute(element, "CameraOffset", CameraOffset);
             }
             base.PopulateXml(element, document);

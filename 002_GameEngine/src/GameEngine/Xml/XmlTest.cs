@@ -55,7 +55,7 @@ namespace GameEngine.Xml
 
         static public List<SceneNode> LoadTest(XmlDocument loadDoc)
         {
-            // With a null file, only rooted Include paths have a base directory to use.
+            // With a null file, a relative Include path is read from the working directory.
             return LoadTest(loadDoc, (string)null);
         }
 
@@ -208,7 +208,7 @@ namespace GameEngine.Xml
                         // current file's directory, so "door.xml" inside "levels/a.xml" becomes
                         // "levels/door.xml". That result is also passed on as the file for
                         // includes nested inside it.
-                        string absInclude = Path.IsPathRooted(element.Attributes["Include"].Value) ? element.Attributes["Include"].Value : Path.Combine(Path.GetDirectoryName(file), element.Attributes["Include"].Value);
+                        string absInclude = Path.IsPathRooted(element.Attributes["Include"].Value) ? element.Attributes["Include"].Value : Path.Combine(Path.GetDirectoryName(file) ?? "", element.Attributes["Include"].Value);
 
                         XmlElement includeElement;
 
@@ -218,9 +218,8 @@ namespace GameEngine.Xml
                         }
                         else
                         {
-                            // Through the content pipeline the Include value is loaded as written,
-                            // not the combined path.
-                            includeElement = IncludeFile(element.Attributes["Include"].Value, content);
+                            // Through the content pipeline the combined path is loaded as an asset name.
+                            includeElement = IncludeFile(absInclude, content);
                         }
 
                         // Load the information from the include.
