@@ -1,13 +1,13 @@
 # make test: builds everything (the C stand-in included) and runs all the tests.
 # make run: starts the editor (under Xvfb when there is no display).
-EDITOR = 001_Editor/bin/Debug/net48
+EDITOR = Editor/bin/Debug/net48
 TESTS = tests/bin/Debug/net48
 NUGET ?= $(shell dotnet nuget locals global-packages -l | sed "s/^global-packages: //")
 XUNIT = $(NUGET:/=)/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 export MONO_IOMAP = all
 
 editor:
-	dotnet build 001_Editor/Editor.csproj
+	dotnet build Editor/Editor.csproj
 	gcc -shared -fPIC -o $(EDITOR)/libwin32stub.so stubs/native/win32stub.c
 
 build: editor

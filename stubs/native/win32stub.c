@@ -1,7 +1,7 @@
 /*
  * Stand-in for the three Windows system calls the editor imports (kernel32's
  * QueryPerformanceFrequency/QueryPerformanceCounter, User32's PeekMessage), which Mono does not
- * have. Built with gcc into libwin32stub.so and mapped by 001_Editor/App.config (<dllmap>).
+ * have. Built with gcc into libwin32stub.so and mapped by Editor/App.config (<dllmap>).
  */
 #include <stdint.h>
 #include <time.h>
