@@ -110,20 +110,20 @@ namespace Editor
         /// </summary>
         public int CompareTo(object obj)
         {
-            ContentItemWrapper leftItem = obj as ContentItemWrapper;
-            if (leftItem == null)
+            ContentItemWrapper otherItem = obj as ContentItemWrapper;
+            if (otherItem == null)
             {
                 // Any object that is not a wrapper, including null, compares as equal.
                 return 0;
             }
-            int splitCount = FileUtil.SplitPath(this.Include).Length.CompareTo(FileUtil.SplitPath(leftItem.Include).Length);
-            if (splitCount != 0)
+            int depthComparison = FileUtil.SplitPath(this.Include).Length.CompareTo(FileUtil.SplitPath(otherItem.Include).Length);
+            if (depthComparison != 0)
             {
                 // The sign is flipped so an item with more path parts sorts first; three parts
-                // against one gives splitCount 1 and a result of -1.
-                return -splitCount;
+                // against one gives depthComparison 1 and a result of -1.
+                return -depthComparison;
             }
-            return this.Include.CompareTo(leftItem.Include);
+            return this.Include.CompareTo(otherItem.Include);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace Editor
             items.Clear();
 
             
-            // Iterate through item groups and items, adding them to the dictionary.
+            // Iterate through item groups and items, adding them to the list.
             foreach (Microsoft.Build.BuildEngine.BuildItemGroup itemGroup in project.ItemGroups)
             {
                 foreach (Microsoft.Build.BuildEngine.BuildItem item in itemGroup)
@@ -125,7 +125,6 @@ namespace Editor
         public void RemoveItem(ContentItemWrapper item)
         {
             project.RemoveItem(item.WrappedItem);
-            items.Contains(item);
             items.Remove(item);
         }
 

@@ -245,9 +245,9 @@ namespace Editor
             renderer = new GamePrototype.DeferredRenderer(GraphicsDevice.PresentationParameters.BackBufferWidth, GraphicsDevice.PresentationParameters.BackBufferHeight);
 
             MouseWheel += new MouseEventHandler(EditorControl_MouseWheel);
-            MouseMove+= new MouseEventHandler(editorControl1_MouseMove);
-            MouseEnter += new EventHandler(editorControl1_MouseEnter);
-            MouseLeave += new EventHandler(editorControl1_MouseLeave);
+            MouseMove+= new MouseEventHandler(EditorControl_MouseMove);
+            MouseEnter += new EventHandler(EditorControl_MouseEnter);
+            MouseLeave += new EventHandler(EditorControl_MouseLeave);
             
             Content = new ContentManager(Services);
             Content.RootDirectory = "Content";
@@ -387,10 +387,10 @@ namespace Editor
 GraphicsDevice.Clear(Color.Black);
                 drawInfo.PointLights.Clear();
                 drawInfo.UpdateOBBs = false;
-            var ar = drawInfo.GraphicsDevice.Viewport;
+            var viewport = drawInfo.GraphicsDevice.Viewport;
 
            renderer.BeginRender(drawInfo);
-           drawInfo.GraphicsDevice.Viewport = ar;
+           drawInfo.GraphicsDevice.Viewport = viewport;
            Util.DrawRecursive(forest.Roots, gt, drawInfo);
             
 if (drawInfo.PointLights.Count == 0)
@@ -400,7 +400,7 @@ if (drawInfo.PointLights.Count == 0)
             geometryDrawer.Draw(drawInfo);
              renderer.EndRender(null);
 
-             drawInfo.GraphicsDevice.Viewport = ar;
+             drawInfo.GraphicsDevice.Viewport = viewport;
              GraphicsDevice.RenderState.AlphaBlendEnable = true;
             GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
             GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
@@ -444,7 +444,7 @@ if (drawInfo.PointLights.Count == 0)
             if (ToolHandler.Selection.SelectionMode == SelectionMode.SelectPoints)
             {
 
-                PolyModifierTool tool = ToolHandler.GetTool<PolyModifierTool>() as PolyModifierTool;
+                PolyModifierTool tool = ToolHandler.GetTool<PolyModifierTool>();
                 PolygonNode closestPolyNode = tool.ClosestPoint.Container;
                 int closestPolyPointIndex = tool.ClosestPoint.Index;
 
@@ -476,14 +476,14 @@ if (drawInfo.PointLights.Count == 0)
 
             foreach(var item in forest.Roots)
             {
-                var rt = item as TileInfoNode;
-                if (rt != null)
+                var tileInfo = item as TileInfoNode;
+                if (tileInfo != null)
                 {
-                    var tileset = rt.Tag as TilesetNode;
+                    var tileset = tileInfo.Tag as TilesetNode;
                     if (tileset == null)
                         continue;
 
-                    tilesetDebugDrawer.DrawMarkers(tileset.TileSize, tileset.ExitSize, rt.TileType, drawInfo);
+                    tilesetDebugDrawer.DrawMarkers(tileset.TileSize, tileset.ExitSize, tileInfo.TileType, drawInfo);
 
                 }
             }
@@ -556,19 +556,19 @@ if (drawInfo.PointLights.Count == 0)
             }
         }
 
-        private void editorControl1_MouseEnter(object sender, EventArgs e)
+        private void EditorControl_MouseEnter(object sender, EventArgs e)
         {
            System.Windows.Forms.Cursor.Hide();
             Focus();
             
         }
 
-        private void editorControl1_MouseLeave(object sender, EventArgs e)
+        private void EditorControl_MouseLeave(object sender, EventArgs e)
         {
             System.Windows.Forms.Cursor.Show();
         }
 
-        public void editorControl1_MouseMove(object sender, MouseEventArgs e)
+        public void EditorControl_MouseMove(object sender, MouseEventArgs e)
         {
             GameEngine.Helpers.Cursor.Position = new Vector2(e.X, e.Y);
         }

@@ -32,12 +32,12 @@ namespace Editor
 
         public static string GetRelative(string directory, string file)
         {
-            string des = Path.GetFullPath(directory);
+            string fullDirectory = Path.GetFullPath(directory);
             string source = Path.GetFullPath(file);
 
-            if ((source + Path.DirectorySeparatorChar).StartsWith(des.TrimEnd('/', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.CurrentCultureIgnoreCase))
+            if ((source + Path.DirectorySeparatorChar).StartsWith(fullDirectory.TrimEnd('/', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.CurrentCultureIgnoreCase))
             {
-                source = source.Substring(des.Length);
+                source = source.Substring(fullDirectory.Length);
 
                 while (source.StartsWith("/"))
                     source = source.Substring(1);

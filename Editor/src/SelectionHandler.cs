@@ -159,7 +159,7 @@ namespace Editor
                     {
                         List<SceneNode> selectedNodes = new List<SceneNode>();
                         foreach (ObjectNode node in selected3D)
-                            selectedNodes.Add(node as SceneNode);
+                            selectedNodes.Add(node);
 
                         if (oldSelectedNodes != selectedNodes)
                         {
@@ -267,7 +267,7 @@ namespace Editor
                     {
                         if (Count == 1)
                         {
-                            ObjectNode obj = selected3D[0] as ObjectNode;
+                            ObjectNode obj = selected3D[0];
                             if (obj != null)
                                 return obj.OrientedBoundingBox.Intersects(ray);
                             else

@@ -156,30 +156,26 @@ namespace Editor
                     // Left alt test
                     if (ScreenSystem.InputState.KeyboardState.IsKeyDown(Keys.LeftAlt))
                     {
-                        OrthoOrbitCamera cam = camera;
-                        if (ScreenSystem.InputState.KeyboardState.IsKeyDown(Keys.LeftAlt))
+                        ObjectNode node = toolHandler.Selection.GetFirstSelected3D();
+                        if (node == null)
                         {
-                            ObjectNode node = toolHandler.Selection.GetFirstSelected3D();
-                            if (node == null)
-                            {
-                                cam.Position = OrthoOrbitCamera.Orbit(cam.Position,
-                                    cam.Target,
-                                    (-ScreenSystem.InputState.MouseMovement.X) * 0.01f,
-                                    (-ScreenSystem.InputState.MouseMovement.Y) * 0.01f);
-                            }
-                            else
-                            {
-                                cam.Position = OrthoOrbitCamera.Orbit(cam.Position,
-                                    node.WorldPosition,
-                                    (-ScreenSystem.InputState.MouseMovement.X) * 0.01f,
-                                    (-ScreenSystem.InputState.MouseMovement.Y) * 0.01f);
+                            camera.Position = OrthoOrbitCamera.Orbit(camera.Position,
+                                camera.Target,
+                                (-ScreenSystem.InputState.MouseMovement.X) * 0.01f,
+                                (-ScreenSystem.InputState.MouseMovement.Y) * 0.01f);
+                        }
+                        else
+                        {
+                            camera.Position = OrthoOrbitCamera.Orbit(camera.Position,
+                                node.WorldPosition,
+                                (-ScreenSystem.InputState.MouseMovement.X) * 0.01f,
+                                (-ScreenSystem.InputState.MouseMovement.Y) * 0.01f);
 
-                                cam.Target = OrthoOrbitCamera.Orbit(cam.Target,
-                                    node.WorldPosition,
-                                    (-ScreenSystem.InputState.MouseMovement.X) * 0.01f,
-                                    (-ScreenSystem.InputState.MouseMovement.Y) * 0.01f);
+                            camera.Target = OrthoOrbitCamera.Orbit(camera.Target,
+                                node.WorldPosition,
+                                (-ScreenSystem.InputState.MouseMovement.X) * 0.01f,
+                                (-ScreenSystem.InputState.MouseMovement.Y) * 0.01f);
 
-                            }
                         }
                         return;
                     }

@@ -43,12 +43,12 @@ namespace Editor.Editor
 
         public void TimeOut(object o)
         {
-            LoadTicker _this = o as LoadTicker;
+            LoadTicker ticker = o as LoadTicker;
 
             Thread.Sleep(1000);
             if (stillLoading == false) return;
             Application.EnableVisualStyles();
-            Application.Run(_this);
+            Application.Run(ticker);
         }
 
         public void EndLoad()

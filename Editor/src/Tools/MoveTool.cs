@@ -14,23 +14,23 @@ namespace Editor.Tools
 {
     public class MoveToolWorkingPlaneChangedEventArgs : EventArgs
     {
-        private readonly OrientationPlane oldGrid;
-        private readonly OrientationPlane newGrid;
+        private readonly OrientationPlane oldPlane;
+        private readonly OrientationPlane newPlane;
 
-        public OrientationPlane OldGrid
+        public OrientationPlane OldPlane
         {
-            get { return oldGrid; }
+            get { return oldPlane; }
         }
 
-        public OrientationPlane NewGrid
+        public OrientationPlane NewPlane
         {
-            get { return newGrid; }
+            get { return newPlane; }
         }
 
-        public MoveToolWorkingPlaneChangedEventArgs(OrientationPlane oldGrid, OrientationPlane newGrid)
+        public MoveToolWorkingPlaneChangedEventArgs(OrientationPlane oldPlane, OrientationPlane newPlane)
         {
-            this.oldGrid = oldGrid;
-            this.newGrid = newGrid;
+            this.oldPlane = oldPlane;
+            this.newPlane = newPlane;
         }
     }
 
@@ -185,11 +185,6 @@ namespace Editor.Tools
                                         }
                                         break;
                                 }
-                                oneAxisMode = true;
-                            }
-                            else
-                            {
-                                oneAxisMode = false;        
                             }
                             for (int i = 0; i < selection.Length; i++)
                             {

@@ -214,10 +214,8 @@ namespace Editor.Tools
 
             if (this.snap && this.currentPosition.HasValue)
             {
-                Vector2 snappedPosition = new Vector2(Cursor.XzGrid.Snap(this.currentPosition.Value.X),
+                this.currentPosition = new Vector2(Cursor.XzGrid.Snap(this.currentPosition.Value.X),
                     Cursor.XzGrid.Snap(this.currentPosition.Value.Y));
-
-                this.currentPosition = snappedPosition;
             }
 
             switch (this.state)
@@ -388,12 +386,12 @@ namespace Editor.Tools
 
                 Vector2 segment = endVertex - startVertex;
 
-                Vector3 normal3 = new Vector3(-segment.Y, 0.0f, segment.X);
+                Vector3 normal = new Vector3(-segment.Y, 0.0f, segment.X);
 
-                normal3.Normalize();
+                normal.Normalize();
 
                 this.vertices[4].Position = this.closestPoint.WorldPosition + 0.5f * (this.secondPoint.WorldPosition - this.closestPoint.WorldPosition);
-                this.vertices[5].Position = this.vertices[4].Position + (normal3 * 25.0f);
+                this.vertices[5].Position = this.vertices[4].Position + (normal * 25.0f);
 
                 this.primitivesEffect.Parameters["WorldViewProj"].SetValue(drawInfo.Camera.View * drawInfo.Camera.Projection);
                 this.primitivesEffect.Parameters["Color"].SetValue(Color.White.ToVector4());

@@ -21,7 +21,7 @@ namespace Editor.Tools
     public class PolygonTool : Tool
     {
         #region Fields
-        private List<Vector2> colledtedPoints = new List<Vector2>();
+        private List<Vector2> collectedPoints = new List<Vector2>();
 
         private PhysicsPolygonDrawerState state;
 
@@ -152,8 +152,8 @@ namespace Editor.Tools
                     EnableControls(Controls.All);
                     if ( ScreenSystem.InputState.MouseReleased(MouseButton.Left) && targetPoint.HasValue )
                     {
-                        vertices[colledtedPoints.Count] = new VertexPositionColor(new Vector3(targetPoint.Value.X, 0, targetPoint.Value.Y), Color.White);
-                        colledtedPoints.Add(targetPoint.Value);
+                        vertices[collectedPoints.Count] = new VertexPositionColor(new Vector3(targetPoint.Value.X, 0, targetPoint.Value.Y), Color.White);
+                        collectedPoints.Add(targetPoint.Value);
                         state = PhysicsPolygonDrawerState.Drawing;
                     }
                     break;
@@ -162,9 +162,9 @@ namespace Editor.Tools
                     EnableControls(Controls.CameraToggle,true);
                     if ( ScreenSystem.InputState.MouseReleased(MouseButton.Left) && targetPoint.HasValue)
                     {
-                        if (colledtedPoints.Count > 2)
+                        if (collectedPoints.Count > 2)
                         {
-                            Vector2 snapTest = (targetPoint.Value - colledtedPoints[0]);
+                            Vector2 snapTest = (targetPoint.Value - collectedPoints[0]);
                             if (snapTest.Length() < snapToEndDistance)
                             {
                                 System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(
@@ -194,8 +194,8 @@ namespace Editor.Tools
 
                     if (ScreenSystem.InputState.KeyReleased(Keys.Back))
                     {
-                        colledtedPoints.RemoveAt(colledtedPoints.Count - 1);
-                        if (colledtedPoints.Count == 0) state = PhysicsPolygonDrawerState.Initial;
+                        collectedPoints.RemoveAt(collectedPoints.Count - 1);
+                        if (collectedPoints.Count == 0) state = PhysicsPolygonDrawerState.Initial;
                     }
 
                     if ( ScreenSystem.InputState.KeyReleased(Keys.Escape) )
@@ -219,7 +219,7 @@ namespace Editor.Tools
 
         public override void Draw(DrawInfo drawInfo)
         {
-            int numelements = (targetPoint.HasValue ? colledtedPoints.Count + 1 : colledtedPoints.Count);
+            int numelements = (targetPoint.HasValue ? collectedPoints.Count + 1 : collectedPoints.Count);
 
             if (numelements > 1)
             {
@@ -229,8 +229,8 @@ namespace Editor.Tools
 
                 if (targetPoint.HasValue)
                 {
-                    vertices[colledtedPoints.Count].Color = Color.Red;
-                    vertices[colledtedPoints.Count].Position = new Vector3(targetPoint.Value.X, 0, targetPoint.Value.Y);
+                    vertices[collectedPoints.Count].Color = Color.Red;
+                    vertices[collectedPoints.Count].Position = new Vector3(targetPoint.Value.X, 0, targetPoint.Value.Y);
                 }
 
                 primitivesEffect.Parameters["WorldViewProj"].SetValue(drawInfo.Camera.View * drawInfo.Camera.Projection);
@@ -259,9 +259,9 @@ namespace Editor.Tools
             else 
                 spriteBatch.DrawString(screenFont, "Target Point : null", textPosition, Color.White);
             textPosition.Y += 20;
-            for (int i = 0; i < colledtedPoints.Count; i++)
+            for (int i = 0; i < collectedPoints.Count; i++)
             {
-                spriteBatch.DrawString(screenFont, "Point "+i+": "+colledtedPoints[i].ToString(), textPosition, Color.White);
+                spriteBatch.DrawString(screenFont, "Point "+i+": "+collectedPoints[i].ToString(), textPosition, Color.White);
                 textPosition.Y += 20;
             }
         }
@@ -270,7 +270,7 @@ namespace Editor.Tools
 
         private void CheckArraySize()
         {
-            if (vertices.Length < colledtedPoints.Count+2)
+            if (vertices.Length < collectedPoints.Count+2)
             {
                 // resize the verticies
                 VertexPositionColor[] resized = new VertexPositionColor[vertices.Length * 2];
@@ -285,22 +285,22 @@ namespace Editor.Tools
 
         private void Reset()
         {
-            colledtedPoints.Clear();
+            collectedPoints.Clear();
             state = PhysicsPolygonDrawerState.Initial;
         }
 
         private void FinishDrawing()
         {
-            if (colledtedPoints.Count > 2)
+            if (collectedPoints.Count > 2)
             {
-                PhysicsPolygon poly = new PhysicsPolygon(colledtedPoints.ToArray());
+                PhysicsPolygon poly = new PhysicsPolygon(collectedPoints.ToArray());
                 poly.SetEffect(primitivesEffect);
 
                 PolygonEventArgs e = new PolygonEventArgs();
                 e.Polygon = poly;
                 PolygonCreated(this, e);
             }
-            colledtedPoints = new List<Vector2>();
+            collectedPoints = new List<Vector2>();
             state = PhysicsPolygonDrawerState.Initial;
 
         }
@@ -308,8 +308,8 @@ namespace Editor.Tools
         private void AddPoint()
         {
             CheckArraySize();
-            vertices[colledtedPoints.Count] = new VertexPositionColor(new Vector3(targetPoint.Value.X, 0, targetPoint.Value.Y), Color.White);
-            colledtedPoints.Add((Vector2)targetPoint);
+            vertices[collectedPoints.Count] = new VertexPositionColor(new Vector3(targetPoint.Value.X, 0, targetPoint.Value.Y), Color.White);
+            collectedPoints.Add((Vector2)targetPoint);
         }
 
         public override void ToolStart()

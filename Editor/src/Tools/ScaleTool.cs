@@ -54,12 +54,12 @@ namespace Editor.Tools
 
         public override void Draw2D(SpriteBatch spriteBatch, DrawInfo drawInfo)
         {
-            string ss = "";
-            if (scaleX) ss += "X";
-            if (scaleY) ss += "Y";
-            if (scaleZ) ss += "Z";
+            string axesText = "";
+            if (scaleX) axesText += "X";
+            if (scaleY) axesText += "Y";
+            if (scaleZ) axesText += "Z";
             spriteBatch.DrawString(screenFont,
-                "Scaling along: " + ss, new Vector2(30, 30), Color.White);
+                "Scaling along: " + axesText, new Vector2(30, 30), Color.White);
         }
 
         public override void ToolStart()

@@ -79,7 +79,7 @@ namespace Editor.Tools
             selectableObjects2D = sel2DCollection;
         }
 
-        float frostumDepth = 10000;
+        float frustumDepth = 10000;
         public override void LoadContent(ContentManager content)
         {
             dotTexture  = content.Load<Texture2D>("Bitmaps/dot");
@@ -195,11 +195,11 @@ namespace Editor.Tools
                 if (selection.OldSelectedNodes.Count == 1)
                 {
                     ObjectNode obj = selection.OldSelectedNodes[0] as ObjectNode;
-                    float distance;
-                    float distance2;
-                    if (obj != null && obj.OrientedBoundingBox.Intersects(selectionRay, out distance, out distance2))
+                    float exitDistance;
+                    float entryDistance;
+                    if (obj != null && obj.OrientedBoundingBox.Intersects(selectionRay, out exitDistance, out entryDistance))
                     {
-                        selectedObject = GetModelByRay(selectionRay, distance);
+                        selectedObject = GetModelByRay(selectionRay, exitDistance);
                     }
                 }
                 if (selectedObject == null)
@@ -243,7 +243,7 @@ namespace Editor.Tools
                     for (int j = 0; j < selectableObjects2D[i].Points.Count; j++)
                     {
                         if (selectionFrustum.Contains(new Vector3(selectableObjects2D[i].Points[j].X, 0.0f, selectableObjects2D[i].Points[j].Y)
-                            + selectableObjects2D[i].WorldPosition) == true)
+                            + selectableObjects2D[i].WorldPosition))
                         {
                             if (append)
                             {
@@ -300,24 +300,24 @@ namespace Editor.Tools
             bottomLeftRay = camera.GetPickingRay(topLeft + new Vector2(0, height));
             bottomRightRay = camera.GetPickingRay(bottomRight);
 
-            Vector3 farTopLeft = topLeftRay.Position + frostumDepth * topLeftRay.Direction;
-            Vector3 farBottomLeft = bottomLeftRay.Position + frostumDepth * bottomLeftRay.Direction;
-            Vector3 farBottomRight = bottomRightRay.Position + frostumDepth * bottomRightRay.Direction;
+            Vector3 farTopLeft = topLeftRay.Position + frustumDepth * topLeftRay.Direction;
+            Vector3 farBottomLeft = bottomLeftRay.Position + frustumDepth * bottomLeftRay.Direction;
+            Vector3 farBottomRight = bottomRightRay.Position + frustumDepth * bottomRightRay.Direction;
 
             selectionFrustum = new SelectionFrustum(topRightRay.Position, topLeftRay.Position, bottomRightRay.Position, farBottomLeft, farBottomRight, farTopLeft);
         }
 
         private ObjectNode GetModelByRay(Ray ray, float minDistance)
         {
-            float result;
-            float result2;
+            float exitDistance;
+            float entryDistance;
             ObjectNode selectedObject = null;
             float minimum = float.MaxValue;
             for (int i = 0; i < selectableObjects3D.Count; i++)
             {
-                if (selectableObjects3D[i].OrientedBoundingBox.Intersects(ray, out result, out result2) && result < minimum && result > minDistance)
+                if (selectableObjects3D[i].OrientedBoundingBox.Intersects(ray, out exitDistance, out entryDistance) && exitDistance < minimum && exitDistance > minDistance)
                 {
-                    minimum = result;
+                    minimum = exitDistance;
                     selectedObject = selectableObjects3D[i];
                 }
             }

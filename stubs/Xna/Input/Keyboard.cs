@@ -83,7 +83,7 @@ namespace Microsoft.Xna.Framework.Input
         {
             if (m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN || m.Msg == WM_KEYUP || m.Msg == WM_SYSKEYUP)
             {
-                Keys key = (Keys)(int)(m.WParam.ToInt64() & 0xFF);
+                Keys key = (Keys)(m.WParam.ToInt64() & 0xFF);
                 if (key == (Keys)16)
                     key = Keys.LeftShift;
                 else if (key == (Keys)17)

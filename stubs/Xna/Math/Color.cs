@@ -9,7 +9,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private uint packedValue;
 
-        public Color(byte r, byte g, byte b) : this(r, g, b, (byte)255) { }
+        public Color(byte r, byte g, byte b) : this(r, g, b, 255) { }
         public Color(byte r, byte g, byte b, byte a) { packedValue = (uint)(a << 24 | r << 16 | g << 8 | b); }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public Color(float r, float g, float b, float a) : this(ToByte(r), ToByte(g), ToByte(b), ToByte(a)) { }

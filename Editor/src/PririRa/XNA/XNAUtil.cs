@@ -78,7 +78,7 @@ namespace PririRa.XNA
             // Reading this property changes state: it adds elapsed and counts a frame, so it
             // should be read once per frame.
             get {
-                timeElapsed += (float)elapsed;
+                timeElapsed += elapsed;
                 ++frameCount;
 
                 // Check to see if last call is one second ago
@@ -148,7 +148,7 @@ namespace PririRa.XNA
             }
             // Ticks become seconds; with a frequency of 10,000,000 ticks per second, 166,667 ticks
             // give about 0.0167 seconds.
-            elapsed = (float)(elapsed / (float)tickFreq);
+            elapsed = elapsed / (float)tickFreq;
 
             lastTickCount = currTick;
             currTick = t;
