@@ -28,27 +28,27 @@ namespace GameEngine
         /// </summary>
         public void UpdateMap()
         {
-            // Add missing forest nodes to the path.
+            // Add missing forest nodes to the map.
             foreach (SceneNode node in roots)
             {
                 UpdateMapNode(node);
             }
 
-            // Remove unused nodes from the path.
-            SceneNode node2;
+            // Remove unused nodes from the map.
+            SceneNode removedNode;
             // The keys are copied first because removing entries while enumerating the
             // dictionary's Keys would invalidate that enumeration.
             List<string> keys = new List<string>(map.Keys);
             foreach (string key in keys)
             {
-                if (!ContainsNode(key, out node2))
+                if (!ContainsNode(key, out removedNode))
                 {
                     // The handler receives the node that the map held under the path.
-                    node2 = map[key];
+                    removedNode = map[key];
                     map.Remove(key);
                     if (NodeRemoved != null)
                     {
-                        NodeRemoved(this, key, node2);
+                        NodeRemoved(this, key, removedNode);
                     }
                 }
             }

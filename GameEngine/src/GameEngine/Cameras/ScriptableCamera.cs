@@ -26,8 +26,8 @@ namespace GameEngine.Cameras
         private int index;
         private float t;
 
-        public ScriptableCamera(float fieldOfView, Vector3 position, Vector3 target, Vector3 up, Viewport viewPortp, float nearPlane, float farPlane)
-            : base(fieldOfView, position, target, up, viewPortp, nearPlane, farPlane)
+        public ScriptableCamera(float fieldOfView, Vector3 position, Vector3 target, Vector3 up, Viewport viewport, float nearPlane, float farPlane)
+            : base(fieldOfView, position, target, up, viewport, nearPlane, farPlane)
         {
             tracks = new Dictionary<string, object[]>();
             inMovement = false;
@@ -92,16 +92,16 @@ namespace GameEngine.Cameras
          */
         public bool RunTrack(string id, float speed)
         {
-            if (!tracks.TryGetValue(id, out object[] oa))
+            if (!tracks.TryGetValue(id, out object[] track))
                 return false;
 
             // Both arrays must match and hold at least four points, since each step reads index +
             // 2 from both. A refused track leaves the running one as it is.
-            if (((Vector3[])oa[0]).Length != ((Vector3[])oa[1]).Length || ((Vector3[])oa[0]).Length < 4)
+            if (((Vector3[])track[0]).Length != ((Vector3[])track[1]).Length || ((Vector3[])track[0]).Length < 4)
                 return false;
 
-            positions = (Vector3[])oa[0];
-            targets = (Vector3[])oa[1];
+            positions = (Vector3[])track[0];
+            targets = (Vector3[])track[1];
 
             inMovement = true;
             this.speed = speed;
@@ -114,8 +114,7 @@ namespace GameEngine.Cameras
         private Vector3 Interpolate(Vector3 p1, Vector3 p2, Vector3 p3, float t)
         {
             // The nested lerps evaluate a quadratic Bezier curve with p2 as the control point.
-            Vector3 v = Vector3.Lerp(Vector3.Lerp(p1, p2, t), Vector3.Lerp(p2, p3, t), t);
-            return v;
+            return Vector3.Lerp(Vector3.Lerp(p1, p2, t), Vector3.Lerp(p2, p3, t), t);
         }
 
         /*

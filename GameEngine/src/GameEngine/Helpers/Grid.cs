@@ -169,9 +169,7 @@ namespace GameEngine.Helpers
 
         public Vector2 Snap(Vector2 input)
         {
-            Vector2 retVal = new Vector2(Snap(input.X), Snap(input.Y));
-
-            return retVal;
+            return new Vector2(Snap(input.X), Snap(input.Y));
         }
 
         public float Snap(float unsnapped)
@@ -179,11 +177,10 @@ namespace GameEngine.Helpers
             // C# % keeps the sign of the dividend, so negative values snap symmetrically. With
             // spacing 10, 17 gives mod 7 and snaps to 20, -17 snaps to -20, and 14 snaps to 10.
             float mod = unsnapped % distance;
-            float gridOffset = unsnapped;
-            gridOffset -= mod;
+            float snapped = unsnapped - mod;
             if (Math.Abs(mod) >= halfDistance)
-                gridOffset += Math.Sign(mod) * distance;
-            return gridOffset;
+                snapped += Math.Sign(mod) * distance;
+            return snapped;
         }
     }
 

@@ -243,14 +243,14 @@ namespace GameEngine.Helpers {
 		}
 
 		public bool Intersects(Ray ray) {
-			float min, max;
-			return Intersects(ray, out min, out max);
+			float exit, entry;
+			return Intersects(ray, out exit, out entry);
 		}
 
-		public bool Intersects(Ray ray, out float minT, out float maxS) {
+		public bool Intersects(Ray ray, out float exitDistance, out float entryDistance) {
 
-			maxS = float.MinValue;
-			minT = float.MaxValue;
+			entryDistance = float.MinValue;
+			exitDistance = float.MaxValue;
 
 			Vector3 D = Center - ray.Position;
 			for (int i = 0; i < 3; i++) {
@@ -281,14 +281,14 @@ namespace GameEngine.Helpers {
 						s1 = tempS;
 					}
 
-					if (s0 > maxS) {
-						maxS = s0;
+					if (s0 > entryDistance) {
+						entryDistance = s0;
 					}
-					if (s1 < minT) {
-						minT = s1;
+					if (s1 < exitDistance) {
+						exitDistance = s1;
 					}
 
-					if (minT < 0.0f || maxS > minT) {
+					if (exitDistance < 0.0f || entryDistance > exitDistance) {
 						return false;
 					}
 				}
@@ -321,13 +321,11 @@ namespace GameEngine.Helpers {
 			m.M32 = Math.Abs(m.M32);
 			m.M33 = Math.Abs(m.M33);
 
-			Vector3 v = new Vector3 {
+			return new Vector3 {
 				X = Vector3.Dot(extent, m.Right),
 				Y = Vector3.Dot(extent, m.Up),
 				Z = Vector3.Dot(extent, m.Backward)
 			};
-
-			return v;
 		}
 	}
 }

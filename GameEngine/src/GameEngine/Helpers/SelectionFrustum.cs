@@ -43,28 +43,27 @@ namespace GameEngine.Helpers
 		/// </summary>
 		public bool Contains(Vector3 point)
 		{
-			float dist;
-			if ((dist = DistanceFromPointToPlane(ref point, ref near)) < 0)
+			if (DistanceFromPointToPlane(ref point, ref near) < 0)
 			{
 				return false;
 			}
-			else if ((dist = DistanceFromPointToPlane(ref point, ref far)) < 0)
+			else if (DistanceFromPointToPlane(ref point, ref far) < 0)
 			{
 				return false;
 			}
-			else if ((dist = DistanceFromPointToPlane(ref point, ref top)) < 0)
+			else if (DistanceFromPointToPlane(ref point, ref top) < 0)
 			{
 				return false;
 			}
-			else if ((dist = DistanceFromPointToPlane(ref point, ref bottom)) < 0)
+			else if (DistanceFromPointToPlane(ref point, ref bottom) < 0)
 			{
 				return false;
 			}
-			else if ((dist = DistanceFromPointToPlane(ref point, ref left)) < 0)
+			else if (DistanceFromPointToPlane(ref point, ref left) < 0)
 			{
 				return false;
 			}
-			else if ((dist = DistanceFromPointToPlane(ref point, ref right)) < 0)
+			else if (DistanceFromPointToPlane(ref point, ref right) < 0)
 			{
 				return false;
 			}
@@ -77,28 +76,27 @@ namespace GameEngine.Helpers
 		/// </summary>
 		public bool Intersects(OrientedBoundingBox obox)
 		{
-			float dist;
-			if ((dist = obox.Intersects(near)) < 0)
+			if (obox.Intersects(near) < 0)
 			{
 				return false;
 			}
-			else if ((dist = obox.Intersects(far)) < 0)
+			else if (obox.Intersects(far) < 0)
 			{
 				return false;
 			}
-			else if ((dist = obox.Intersects(top)) < 0)
+			else if (obox.Intersects(top) < 0)
 			{
 				return false;
 			}
-			else if ((dist = obox.Intersects(bottom)) < 0)
+			else if (obox.Intersects(bottom) < 0)
 			{
 				return false;
 			}
-			else if ((dist = obox.Intersects(left)) < 0)
+			else if (obox.Intersects(left) < 0)
 			{
 				return false;
 			}
-			else if ((dist = obox.Intersects(right)) < 0)
+			else if (obox.Intersects(right) < 0)
 			{
 				return false;
 			}

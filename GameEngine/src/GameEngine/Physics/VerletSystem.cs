@@ -182,12 +182,12 @@ namespace GameEngine.Physics
             // the hit then adds no force.
             if (fromDirection != Vector3.Zero)
                 fromDirection = Vector3.Normalize(fromDirection);
-            var temp = Verlets.Values.ToArray();
+            var particles = Verlets.Values.ToArray();
             for (int i = 0; i < targetPoints; i++)
             {
                 // Points are drawn with replacement, so one particle can be hit more than once per
                 // call.
-                var point = temp[Util.Random.Next(temp.Length)];
+                var point = particles[Util.Random.Next(particles.Length)];
                 // With an exclusive upper bound, as on System.Random, the +1 lets forceMax itself
                 // be drawn.
                 var force = Util.Random.Next(forceMin, forceMax + 1);

@@ -120,12 +120,12 @@ namespace GameEngine.Xml {
         }
 
         public TileInfoNode(string name) : base(name) {
-            TileType = TileType.End;
+            TileType = DefaultTileType;
             CameraOffset = DefaultCameraOffset;
         }
 
         public override void PopulateXml(XmlElement element, XmlDocument document) {
-            if (TileType != TileType.End) {
+            if (TileType != DefaultTileType) {
                 element.SetAttribute("TileType", TileType.ToString());
             }
             if (!String.IsNullOrEmpty(FloorTexture)) {

@@ -20,14 +20,14 @@ namespace GameEngine.Xml
     {
         #region Scene
 
-        public static XmlDocument CreateDocument(IEnumerable<SceneNode> node)
+        public static XmlDocument CreateDocument(IEnumerable<SceneNode> nodes)
         {
             XmlDocument doc = new XmlDocument();
             // Declares XML 1.0 with no encoding or standalone attribute.
             doc.AppendChild(doc.CreateXmlDeclaration("1.0", null, null));
             XmlElement element = doc.CreateElement("Scene");
             // Each top-level node becomes a direct child of the single Scene root.
-            foreach (SceneNode n in node)
+            foreach (SceneNode n in nodes)
                 element.AppendChild(CreateElement(n, doc));
             doc.AppendChild(element);
 
@@ -51,8 +51,7 @@ namespace GameEngine.Xml
             {
                 foreach (SceneNode child in node.ChildNodes)
                 {
-                    XmlElement e = CreateElement(child, document);
-                    element.AppendChild(e);
+                    element.AppendChild(CreateElement(child, document));
                 }
             }
 
@@ -184,10 +183,10 @@ namespace GameEngine.Xml
 
         #region Quaternion
 
-        public static XmlElement CreateElement(string name, Quaternion vector, XmlDocument document)
+        public static XmlElement CreateElement(string name, Quaternion quaternion, XmlDocument document)
         {
             XmlElement element = document.CreateElement(name);
-            SetAttribute(element, "Quaternion", vector);
+            SetAttribute(element, "Quaternion", quaternion);
 
             return element;
         }

@@ -56,7 +56,7 @@ namespace GameEngine.Xml
         static public List<SceneNode> LoadTest(XmlDocument loadDoc)
         {
             // With a null file, a relative Include path is read from the working directory.
-            return LoadTest(loadDoc, (string)null);
+            return LoadTest(loadDoc, null);
         }
 
         static public List<SceneNode> LoadTest(string file)
@@ -181,7 +181,7 @@ namespace GameEngine.Xml
                     if (node == null)
                     {
                         // Create the node using the reflector.
-                        node = NodeReflector.InstanciateNode(classType, element.Attributes["Name"].Value) as SceneNode;
+                        node = NodeReflector.InstanciateNode(classType, element.Attributes["Name"].Value);
 
                         // Null here means the reflector produced no SceneNode, so the element and
                         // its whole subtree are dropped.
