@@ -95,13 +95,16 @@ namespace GameEngine.Cameras
             if (!tracks.TryGetValue(id, out object[] track))
                 return false;
 
+            Vector3[] trackPositions = (Vector3[])track[0];
+            Vector3[] trackTargets = (Vector3[])track[1];
+
             // Both arrays must match and hold at least four points, since each step reads index +
             // 2 from both. A refused track leaves the running one as it is.
-            if (((Vector3[])track[0]).Length != ((Vector3[])track[1]).Length || ((Vector3[])track[0]).Length < 4)
+            if (trackPositions.Length != trackTargets.Length || trackPositions.Length < 4)
                 return false;
 
-            positions = (Vector3[])track[0];
-            targets = (Vector3[])track[1];
+            positions = trackPositions;
+            targets = trackTargets;
 
             inMovement = true;
             this.speed = speed;

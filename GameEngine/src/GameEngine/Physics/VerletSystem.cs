@@ -165,9 +165,10 @@ namespace GameEngine.Physics
                 // of it toward the other. For example, A at 0, B at (4,0,0) and rest 2 give diff
                 // 0.5: A moves +1 and B moves -1, leaving them 2 apart. Two particles at the same
                 // place give no direction to push along, so their constraint waits until they part.
-                if (dir.Length() == 0f)
+                float length = dir.Length();
+                if (length == 0f)
                     continue;
-                float diff = (dir.Length() - Constraints[i].RestLength) / dir.Length();
+                float diff = (length - Constraints[i].RestLength) / length;
                 Verlets[Constraints[i].A].Position += dir * 0.5f * diff;
                 Verlets[Constraints[i].B].Position -= dir * 0.5f * diff;
             }
